@@ -232,9 +232,9 @@ namespace Hybrid
             }
             else
             {
-                if (_region == null || value.Region == null)
+                if (Region == null || value.Region == null)
                     return false;
-                if (_region.Equals(value.Region) && decimal.Compare(_value, value.Value) == 0)
+                if (Region.Equals(value.Region) && decimal.Compare(_value, value.Value) == 0)
                     return true;
             }
             return false;
