@@ -30,7 +30,8 @@ namespace Example
             // 1. Make amounts.
             var a = new Money(12.50m);
             var b = new Money(7.25, us);
-            var c = new Money("$1,234.50");
+            // Money(string) reads the digits it keeps in the current culture, so this text has no decimal point.
+            var c = new Money("$1,234");
             Console.WriteLine("made: {0} {1}, {2} {3}, {4} {5}", a.Value, a.RegionLanguageName, b.Value, b.RegionLanguageName, c.Value, c.RegionLanguageName);
 
             // 2. Parse text, with and without a region suffix.

@@ -48,9 +48,12 @@ namespace Hybrid.Tests
             var french = new Money(5m, new CultureInfo("fr-FR"));
             Assert.Equal("FR", french.RegionLanguageName);
             Assert.Equal("fr-FR", french.Culture.Name);
-            var text = new Money("$1,234.50");
-            Assert.Equal(1234.50m, text.Value);
-            Assert.Equal("US", text.RegionLanguageName);
+            WithCurrentCulture("en-US", () =>
+            {
+                var text = new Money("$1,234.50");
+                Assert.Equal(1234.50m, text.Value);
+                Assert.Equal("US", text.RegionLanguageName);
+            });
         }
 
         [Fact]
