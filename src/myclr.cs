@@ -113,7 +113,7 @@ namespace Hybrid
         }
 
         /// <summary>
-        /// Picks the first specific culture whose name contains "-" plus the region code, e.g.
+        /// Picks the first specific culture whose name ends with "-" plus the region code, e.g.
         /// region "US" gives "-us", which matches a name such as "en-US". Which culture wins for a
         /// region shared by several languages depends on the order GetCultures returns.
         /// </summary>
@@ -126,11 +126,11 @@ namespace Hybrid
                     regionName = "-" + regionName;
                 // Only the most recently found culture is cached, so alternating between regions
                 // searches the full culture list again each time.
-                if (CachedCulture != null && CachedCulture.Name.ToLower().IndexOf(regionName) > -1)
+                if (CachedCulture != null && CachedCulture.Name.ToLower().EndsWith(regionName))
                     return CachedCulture;
                 foreach (CultureInfo culture in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
                 {
-                    if (culture.Name.ToLower().IndexOf(regionName) > -1)
+                    if (culture.Name.ToLower().EndsWith(regionName))
                     {
                         CachedCulture = culture;
                         return culture;

@@ -73,6 +73,8 @@ namespace Hybrid.Tests
             Assert.EndsWith("-GB", new Money(1m, GB).Culture.Name);
             Assert.EndsWith("-US", new Money(1m, US).Culture.Name);
             Assert.Equal("ja-JP", new Money(1m, new RegionInfo("JP")).Culture.Name);
+            // "-la" must not match a script subtag such as "az-Latn-AZ".
+            Assert.EndsWith("-LA", new Money(1m, new RegionInfo("LA")).Culture.Name);
         }
 
         [Fact]
