@@ -246,7 +246,7 @@ namespace Hybrid
                 _culture = WithCulture(new RegionInfo(1033));
             // Convert.ToInt64 rounds the amount, so values that differ only in their fraction,
             // such as 1.2 and 1.4, share a hash code.
-            return unchecked((int)(_culture.GetHashCode() ^ System.Convert.ToInt64(_value)));
+            return unchecked((int)(Region.GetHashCode() ^ System.Convert.ToInt64(_value)));
         }
 
         /// <summary>

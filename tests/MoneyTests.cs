@@ -153,6 +153,9 @@ namespace Hybrid.Tests
             Assert.False(small.Equals(big));
             Assert.False(small.Equals((object)"1.50"));
             Assert.Equal(small.GetHashCode(), same.GetHashCode());
+            var spanish = new Money(1.50m, new CultureInfo("es-US"));
+            Assert.True(small.Equals(spanish));
+            Assert.Equal(small.GetHashCode(), spanish.GetHashCode());
         }
 
         [Fact]
