@@ -206,18 +206,13 @@ namespace Hybrid
         /// </summary>
         public object Clone()
         {
-            var money = new Money(_value, _culture);
-            return money;
+            return new Money(_value, _culture);
         }
 
         public override bool Equals(object obj)
         {
             if (obj is Money)
-            {
-                Money  m = default;
-                Money  moneyMaterial = obj == null ? m : (Money) obj;
-                return Equals(moneyMaterial);
-            }
+                return Equals((Money)obj);
             return false;
         }
 
@@ -275,8 +270,7 @@ namespace Hybrid
             Money[] m = {m1, m2};
             if (!canDoMaths(m))
                 throw new RegionMismatchException();
-            var money = new Money(decimal.Add(m1.Value, m2.Value), m1.Region);
-            return money;
+            return new Money(decimal.Add(m1.Value, m2.Value), m1.Region);
         }
 
         public static Money operator -(Money m1, Money m2)
@@ -284,8 +278,7 @@ namespace Hybrid
             Money[] m = {m1, m2};
             if (!canDoMaths(m))
                 throw new RegionMismatchException();
-            var result2 = new Money(decimal.Subtract(m1.Value, m2.Value), m1.Region);
-            return result2;
+            return new Money(decimal.Subtract(m1.Value, m2.Value), m1.Region);
         }
 
         public static Money operator *(Money m1, Money m2)
@@ -293,8 +286,7 @@ namespace Hybrid
             Money[] m = {m1, m2};
             if (!canDoMaths(m))
                 throw new RegionMismatchException();
-            var result3 = new Money(decimal.Multiply(m1.Value, m2.Value), m1.Region);
-            return result3;
+            return new Money(decimal.Multiply(m1.Value, m2.Value), m1.Region);
         }
 
         public static Money operator /(Money m1, Money m2)
@@ -302,8 +294,7 @@ namespace Hybrid
             Money[] m = {m1, m2};
             if (!canDoMaths(m))
                 throw new RegionMismatchException();
-            var result4 = new Money(decimal.Divide(m1.Value, m2.Value), m1.Region);
-            return result4;
+            return new Money(decimal.Divide(m1.Value, m2.Value), m1.Region);
         }
 
         public static Money operator %(Money m1, Money m2)
@@ -311,8 +302,7 @@ namespace Hybrid
             Money[] m = {m1, m2};
             if (!canDoMaths(m))
                 throw new RegionMismatchException();
-            var result5 = new Money(decimal.Remainder(m1.Value, m2.Value), m1.Region);
-            return result5;
+            return new Money(decimal.Remainder(m1.Value, m2.Value), m1.Region);
         }
 
         /// <summary>
