@@ -252,10 +252,10 @@ namespace Hybrid
         {
             if (m.Length == 0)
                 return false;
-            var amount = m[m.GetLowerBound(0)].Region;
+            var region = m[m.GetLowerBound(0)].Region;
             foreach (var money in m)
             {
-                if (!money.Region.Equals(amount))
+                if (!money.Region.Equals(region))
                     return false;
             }
             return true;
