@@ -356,13 +356,9 @@ namespace Hybrid
 
         public static Money Parse(string value)
         {
-            CultureInfo cultureInfo;
-            RegionInfo region;
+            CultureInfo cultureInfo = null;
+            RegionInfo region = null;
             decimal money;
-            string str;
-            cultureInfo = null;
-            region = null;
-            money = default(decimal);
             try
             {
                 // A trailing two-letter region code is split off when present, so "$12.50US"
@@ -371,8 +367,7 @@ namespace Hybrid
                 // culture.
                 if (value.Length > 2)
                 {
-                    str = value.Substring(value.Length - 2);
-                    region = new RegionInfo(str);
+                    region = new RegionInfo(value.Substring(value.Length - 2));
                     value = value.Substring(0, value.Length - 2);
                     cultureInfo = WithCulture(region);
                 }
