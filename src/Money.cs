@@ -328,14 +328,14 @@ namespace Hybrid
         /// </summary>
         public static bool operator >=(Money m1, Money m2)
         {
-            if ((decimal.Compare(m1.Value, m2.Value) < 0 || !m1.Region.Equals(m2.Region)))
+            if (decimal.Compare(m1.Value, m2.Value) < 0 || !m1.Region.Equals(m2.Region))
                 return false;
             return true;
         }
 
         public static bool operator <=(Money m1, Money m2)
         {
-            if ((decimal.Compare(m1.Value, m2.Value) > 0 || !m1.Region.Equals(m2.Region)))
+            if (decimal.Compare(m1.Value, m2.Value) > 0 || !m1.Region.Equals(m2.Region))
                 return false;
             return true;
         }
