@@ -252,7 +252,7 @@ namespace Hybrid
         {
             if (m.Length == 0)
                 return false;
-            var region = m[m.GetLowerBound(0)].Region;
+            var region = m[0].Region;
             foreach (var money in m)
             {
                 if (!money.Region.Equals(region))
